@@ -142,7 +142,7 @@ namespace GridClient
                 {
                     if (cell.Population > 100)
                     {
-                        cell.value = (int)Math.Round(cell.value * (-0.08 * cell.value / (900.0) + 1.1));
+                        cell.value = (int)Math.Round(cell.value * (-0.08 * cell.Population / (900.0) + 1.1));
                     }
                     if (cell.value > 1000)
                     {
