@@ -140,6 +140,17 @@ namespace GridClient.Tests
             // bot1 moved on turn 1 (board 1), bot2 moved its 110 on turn 2 (board 2), each in its own row; cells then grow by 1.1.
             Assert.Equal(new[] { 66, 0, 44 }, Row(game.fields[1], from[0]));
             Assert.Equal(new[] { -66, -11, -44 }, Row(game.fields[2], from[1]));
+
+            // Many moves of 1 from one cell in a turn: each is taken once, and the cell is left empty every time.
+            var emptied = new List<Point>();
+            var mover = new ScriptBot((commands, field, call) =>
+            {
+                Cell mine = field.GetMyCells().OrderByDescending(c => c.Population).First();
+                emptied.Add(mine.Coordinate);
+                commands.AddRange(Enumerable.Repeat(new MovementCommand(mine.Coordinate, Direction.Right, 1), mine.Population));
+            });
+            game = new Game(mover, new ScriptBot());
+            Assert.All(emptied.Take(game.fields.Count / 2), (at, call) => Assert.Equal(0, game.fields[2 * call + 1][at.X, at.Y]));
         }
 
         [Fact]
@@ -191,6 +202,8 @@ namespace GridClient.Tests
             Assert.Equal(1, hanger.calls);
             Assert.True(aborted);
             Assert.True(game.fields.Count >= 2000);
+            // The match goes on from the board it had: with no moves, neither side's total ever drops.
+            Assert.All(game.fields.Skip(1).Zip(game.fields, (board, before) => Total(board, 1) >= Total(before, 1) && Total(board, -1) <= Total(before, -1)), Assert.True);
             Assert.Equal(2, game.win);
         }
     }

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
+using System.IO;
 using GridClient;
 using Xunit;
 
@@ -33,7 +33,7 @@ namespace GridClient.Tests
         {
             var game = new Game(new ScriptBot(), new ScriptBot());
 
-            string text = Encoding.UTF8.GetString(game.CreateGameStream().ToArray());
+            string text = new StreamReader(game.CreateGameStream()).ReadToEnd();
 
             string[] boards = text.Split(new[] { ";\n" }, System.StringSplitOptions.None);
             Assert.Equal(game.fields.Count + 1, boards.Length);

@@ -9,6 +9,7 @@ namespace GridClient {
         private GridBot.Bot secondBot;
 
         public List<short[,]> fields;
+        private Field currentField;
 
         private int timeToEnd = 6;
         private int botWait = 1;
@@ -21,6 +22,7 @@ namespace GridClient {
             secondBot = bot2;
             fields = new List<short[,]>();
             botWait = 1;
+            currentField = new Field(50, turn);
             System.Threading.Thread t = new System.Threading.Thread(() => {
                 createGame();
             }, 100);
@@ -57,7 +59,6 @@ namespace GridClient {
             t.Abort();
         }
         private void createGame() {
-            Field currentField = new Field(50, turn);
             while (!currentField.IsEnd() && turn <= 2000) {
                 fields.Add(Field.GetSbytes(currentField));
                 List<MovementCommand> movementCommands = new List<MovementCommand>();
@@ -104,7 +105,7 @@ namespace GridClient {
                 }
                 sw.Close();
             }
-            return ms;
+            return new MemoryStream(ms.ToArray());
         }
     }
 }

@@ -102,7 +102,7 @@ namespace GridClient
         internal Field NextTurn(List<MovementCommand> movementCommands, int player, int turn)
         {
             Field copy = GetCopy();
-            Parallel.ForEach(movementCommands, movementCommand =>
+            Parallel.ForEach(movementCommands, new ParallelOptions { MaxDegreeOfParallelism = 1 }, movementCommand =>
             {
                 if (movementCommand.count <= 0) return;
                 Cell cell_ = copy.cells[movementCommand.From.X, movementCommand.From.Y];
