@@ -64,7 +64,7 @@ namespace GridClient
             return results;
         }
 
-        internal static short[,] GetSbytes(Field field)
+        internal static short[,] GetValues(Field field)
         {
             short[,] result = new short[field.size, field.size];
             for (int i = 0; i < field.size; i++)
@@ -79,25 +79,25 @@ namespace GridClient
 
         internal bool IsEnd()
         {
-            int countune = 0, countminus = 0;
+            int countplus = 0, countminus = 0;
             foreach (Cell cell in cells)
             {
-                if (cell.value > 0) countune += Math.Abs(cell.value);
+                if (cell.value > 0) countplus += Math.Abs(cell.value);
                 if (cell.value < 0) countminus += Math.Abs(cell.value);
             }
 
-            return (countminus <= 4) || (countune <= 4);
+            return (countminus <= 4) || (countplus <= 4);
         }
 
         internal int whoWin()
         {
-            int countune = 0, countminus = 0;
+            int countplus = 0, countminus = 0;
             foreach (Cell cell in cells)
             {
-                if (cell.value > 0) countune += cell.value;
+                if (cell.value > 0) countplus += cell.value;
                 if (cell.value < 0) countminus += Math.Abs(cell.value);
             }
-            return (countminus >= countune) ? 2 : 1;
+            return (countminus >= countplus) ? 2 : 1;
         }
         internal Field NextTurn(List<MovementCommand> movementCommands, int player, int turn)
         {
@@ -105,24 +105,24 @@ namespace GridClient
             Parallel.ForEach(movementCommands, new ParallelOptions { MaxDegreeOfParallelism = 1 }, movementCommand =>
             {
                 if (movementCommand.count <= 0) return;
-                Cell cell_ = copy.cells[movementCommand.From.X, movementCommand.From.Y];
-                Cell cell = this.cells[movementCommand.From.X, movementCommand.From.Y];
-                Cell cell2 = this.GetCellByDirection(cell_, movementCommand.direction);
+                Cell fromCopy = copy.cells[movementCommand.From.X, movementCommand.From.Y];
+                Cell from = this.cells[movementCommand.From.X, movementCommand.From.Y];
+                Cell to = this.GetCellByDirection(fromCopy, movementCommand.direction);
                 if (player == 1)
                 {
-                    if (cell.value < movementCommand.count) return;
-                    if (cell.value <= 0) return;
-                    cell_.value -= movementCommand.count;
-                    cell.value -= movementCommand.count;
-                    cell2.value += movementCommand.count;
+                    if (from.value < movementCommand.count) return;
+                    if (from.value <= 0) return;
+                    fromCopy.value -= movementCommand.count;
+                    from.value -= movementCommand.count;
+                    to.value += movementCommand.count;
                 }
                 if (player == 0)
                 {
-                    if (Math.Abs(cell.value) < movementCommand.count) return;
-                    if (cell.value >= 0) return;
-                    cell_.value += movementCommand.count;
-                    cell.value += movementCommand.count;
-                    cell2.value -= movementCommand.count;
+                    if (Math.Abs(from.value) < movementCommand.count) return;
+                    if (from.value >= 0) return;
+                    fromCopy.value += movementCommand.count;
+                    from.value += movementCommand.count;
+                    to.value -= movementCommand.count;
                 }
             });
             TurnChange(copy);

@@ -27,7 +27,7 @@ namespace GridClient
             Field field = new Field(50, turn);
             while (!field.IsEnd() && !(turn > 2000))
             {
-                fields.Add(Field.GetSbytes(field));
+                fields.Add(Field.GetValues(field));
                 List<MovementCommand> movementCommands = new List<MovementCommand>();
                 field.turn = turn;
                 if (turn % 2 == 1)

@@ -68,7 +68,7 @@ namespace GridClient
             }
             return copy;
         }
-        internal static short[,] GetSbytes(Field field) {
+        internal static short[,] GetValues(Field field) {
             short[,] r = new short[field.size, field.size];
             for (int x = 0; x < field.size; x++) {
                 for (int y = 0; y < field.size; y++) {
@@ -100,20 +100,20 @@ namespace GridClient
                 if (command.count <= 0) continue;
                 Cell fromCopy = copy.cells[command.From.X, command.From.Y];
                 Cell from = cells[command.From.X, command.From.Y];
-                Cell toOwn = GetCellByDirection(fromCopy, command.MoveDirection);
+                Cell to = GetCellByDirection(fromCopy, command.MoveDirection);
                 if (player == 1) {
                     if (from.value < command.count) continue;
                     if (from.value <= 0) continue;
                     fromCopy.value -= command.count;
                     from.value -= command.count;
-                    toOwn.value += command.count;
+                    to.value += command.count;
                 }
                 if (player == 0) {
                     if (Math.Abs(from.value) < command.count) continue;
                     if (from.value >= 0) continue;
                     fromCopy.value += command.count;
                     from.value += command.count;
-                    toOwn.value -= command.count;
+                    to.value -= command.count;
                 }
             }
             TurnChange(copy);

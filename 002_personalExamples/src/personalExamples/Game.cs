@@ -60,7 +60,7 @@ namespace GridClient {
         }
         private void createGame() {
             while (!currentField.IsEnd() && turn <= 2000) {
-                fields.Add(Field.GetSbytes(currentField));
+                fields.Add(Field.GetValues(currentField));
                 List<MovementCommand> movementCommands = new List<MovementCommand>();
                 currentField.turn = turn;
                 if (turn % 2 == 1) {
