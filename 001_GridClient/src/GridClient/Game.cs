@@ -45,8 +45,7 @@ namespace GridClient
                     });
                     Thread thread = new Thread(job);
                     thread.Start();
-                    Boolean res = thread.Join(5000);
-                    if (!res) 
+                    if (!thread.Join(5000))
                     {
                         thread.Abort();
                         this.firstBot = new StayBot();
@@ -69,8 +68,7 @@ namespace GridClient
                     });
                     Thread thread = new Thread(job);
                     thread.Start();
-                    Boolean res = thread.Join(5000);
-                    if (!res)
+                    if (!thread.Join(5000))
                     {
                         thread.Abort();
                         this.secondBot = new StayBot();

@@ -29,7 +29,6 @@ namespace GridClient {
             t.Start();
 
             System.Timers.Timer timerToEnd = new System.Timers.Timer(1000);
-            System.Timers.Timer timeWait = new System.Timers.Timer(1);
             timerToEnd.Elapsed += new ElapsedEventHandler((sender, e) => {
                 timeToEnd--;
                 if (timeToEnd <= 0) {
